@@ -229,14 +229,15 @@ public class Character : KinematicBody2D
     }
 
     /// <summary>
-    /// Has no effect once dead; health that drops below zero is pinned at 0 and marks the character
-    /// dead, while exactly 0 keeps it alive.
+    /// Has no effect once dead; health that drops to zero or below is pinned at 0 and marks the
+    /// character dead.
     /// </summary>
     public void Damage(float value)
     {
         if (IsAlive)
         {
-            if (SubCurrentHealth(value) < 0)
+            _deltaDamage = 0;
+            if (SubCurrentHealth(value) <= 0)
             {
                 SetCurrentHealth(0);
                 IsAlive = false;

@@ -123,9 +123,8 @@ public class WorldTileMap : TileMap
             if(randomStyle == 0)
             {
                 //Climb up
-                for (int j = coordinateX; j < mountainMinWidth + coordinateX; j++)
+                for (int j = coordinateX; j < mountainMinWidth + coordinateX && j < sizeX; j++)
                 {
-                    // No bounds check: a mountain near the right edge can index past sizeX.
                     firstMap[coordinateY, j] = 1;
                     int tempShapeD = rngMountainForm.Next(100);
                     if (tempShapeD < 14)
@@ -181,7 +180,7 @@ public class WorldTileMap : TileMap
                     }
                     for (int j = 0; j < sameNumber; j++)
                     {
-                        if (firstMap[coordinateY, nextCoordinateX] == 1)
+                        if (nextCoordinateX >= sizeX || firstMap[coordinateY, nextCoordinateX] == 1)
                         {
                             noNumberFound = false;
                             break;
@@ -232,7 +231,7 @@ public class WorldTileMap : TileMap
                     }
                     for (int j = 0; j < sameNumber; j++)
                     {
-                        if (firstMap[coordinateY, nextCoordinateX] == 1)
+                        if (nextCoordinateX < 0 || firstMap[coordinateY, nextCoordinateX] == 1)
                         {
                             noNumberFound = false;
                             break;
@@ -285,10 +284,43 @@ public class WorldTileMap : TileMap
         }
         return 0;
     }
+    /// <summary>
+    /// Fills the ground in, then digs a few caves into it as random walks of empty cells, keeping
+    /// each column's surface cell and row 0 solid.
+    /// </summary>
     public void createCaves()
     {
         Random rngCaves = new Random();
-
+        fillInGaps();
+        for (int i = 0; i < sizeX / 200; i++)//5 caves per 1000 columns
+        {
+            int coordinateX = rngCaves.Next(sizeX);
+            int coordinateY = getCurrentHeight(coordinateX) - rngCaves.Next(20) - 10;//10 - 29 rows under the surface
+            for (int j = 0; j < 300; j++)
+            {
+                if (0 < coordinateY && coordinateY < getCurrentHeight(coordinateX))
+                {
+                    firstMap[coordinateY, coordinateX] = 0;
+                }
+                int tempDirection = rngCaves.Next(4);
+                if (tempDirection == 0 && coordinateX > 0)
+                {
+                    coordinateX--;
+                }
+                else if (tempDirection == 1 && coordinateX < sizeX - 1)
+                {
+                    coordinateX++;
+                }
+                else if (tempDirection == 2 && coordinateY > 0)
+                {
+                    coordinateY--;
+                }
+                else if (tempDirection == 3 && coordinateY < sizeY - 1)
+                {
+                    coordinateY++;
+                }
+            }
+        }
     }
     public void createFabrics() { 
 
