@@ -11,6 +11,8 @@ public class WorldTileMap : TileMap
     public int[, ] firstMap;
     private int sizeX;
     private int sizeY;
+    // new Random() made back to back can share a time-based seed, so each one is seeded from here.
+    private static Random rngSeeds = new Random();
     public override void _Ready()
     {
         // The draw loops below rely on this 1000 by 500 size.
@@ -42,8 +44,8 @@ public class WorldTileMap : TileMap
     /// </summary>
     public void generateLandscape(int sizeY, int sizeX)
     {
-        Random rngLandscape = new Random();
-        Random rngBlock = new Random();
+        Random rngLandscape = new Random(rngSeeds.Next());
+        Random rngBlock = new Random(rngSeeds.Next());
         this.sizeX = sizeX;
         this.sizeY = sizeY;
         firstMap = new int[sizeY, sizeX];
@@ -106,11 +108,11 @@ public class WorldTileMap : TileMap
     /// </summary>
     public void createMountains(int mountainNumber)
     {
-        Random rngMountainSpawnX = new Random();
-        Random rngMountainWidth = new Random();
-        Random rngMountainStartheight = new Random();
-        Random rngMountainStyle = new Random();
-        Random rngMountainForm = new Random();
+        Random rngMountainSpawnX = new Random(rngSeeds.Next());
+        Random rngMountainWidth = new Random(rngSeeds.Next());
+        Random rngMountainStartheight = new Random(rngSeeds.Next());
+        Random rngMountainStyle = new Random(rngSeeds.Next());
+        Random rngMountainForm = new Random(rngSeeds.Next());
         bool noNumberFound;
         for (int i = 0; i < mountainNumber; i++)
         {
@@ -118,8 +120,8 @@ public class WorldTileMap : TileMap
             int coordinateX = rngMountainSpawnX.Next(sizeX);//everywhere possible
             int mountainMinWidth = 30 + rngMountainWidth.Next(20);//30 - 49 wide
             // Higher row index means higher ground, so this puts the start 15-34 rows above the
-            // surface.
-            int coordinateY = getCurrentHeight(coordinateX) + rngMountainStartheight.Next(20) + 15;
+            // surface, but no higher than the top row.
+            int coordinateY = Math.Min(getCurrentHeight(coordinateX) + rngMountainStartheight.Next(20) + 15, sizeY - 1);
             if(randomStyle == 0)
             {
                 //Climb up
@@ -143,13 +145,14 @@ public class WorldTileMap : TileMap
                     {
                         coordinateY -= 2;
                     }
+                    coordinateY = Math.Min(coordinateY, sizeY - 1);
                 }
                 //RIGHT
                 noNumberFound = true;
                 int nextCoordinateX = coordinateX + mountainMinWidth;
                 int sameNumber = 1;
-                // Goes down to the right until it meets a solid cell; sameNumber == 1 guards the
-                // steeper drops so they only follow single-cell steps.
+                // Goes down to the right until it reaches the top of a column or goes below it;
+                // sameNumber == 1 guards the steeper drops so they only follow single-cell steps.
                 while (noNumberFound)
                 {
                     int tempShapeD = rngMountainForm.Next(100);
@@ -180,7 +183,7 @@ public class WorldTileMap : TileMap
                     }
                     for (int j = 0; j < sameNumber; j++)
                     {
-                        if (nextCoordinateX >= sizeX || firstMap[coordinateY, nextCoordinateX] == 1)
+                        if (nextCoordinateX >= sizeX || coordinateY <= getCurrentHeight(nextCoordinateX))
                         {
                             noNumberFound = false;
                             break;
@@ -231,7 +234,7 @@ public class WorldTileMap : TileMap
                     }
                     for (int j = 0; j < sameNumber; j++)
                     {
-                        if (nextCoordinateX < 0 || firstMap[coordinateY, nextCoordinateX] == 1)
+                        if (nextCoordinateX < 0 || coordinateY <= getCurrentHeight(nextCoordinateX))
                         {
                             noNumberFound = false;
                             break;
@@ -290,7 +293,7 @@ public class WorldTileMap : TileMap
     /// </summary>
     public void createCaves()
     {
-        Random rngCaves = new Random();
+        Random rngCaves = new Random(rngSeeds.Next());
         fillInGaps();
         for (int i = 0; i < sizeX / 200; i++)//5 caves per 1000 columns
         {

@@ -84,6 +84,20 @@ public class WorldTests
             }
             Assert.InRange(highest, 15, 499);
         }
+
+        // Mountains on mountains, up to the top row, with flanks that end on the ground.
+        WorldTileMap stacked = new WorldTileMap();
+        stacked.generateLandscape(500, 1000);
+        int[] ground = Tops(stacked);
+        stacked.createMountains(40);
+        Assert.Contains(499, Tops(stacked));
+        for (int x = 0; x < 1000; x++)
+        {
+            for (int y = 0; y < ground[x]; y++)
+            {
+                Assert.Equal(0, stacked.firstMap[y, x]);
+            }
+        }
     }
 
     [Fact]
