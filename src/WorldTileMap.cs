@@ -347,9 +347,9 @@ public class WorldTileMap : TileMap
     /// <summary>
     /// Mountains are added to the landscape; fillInGaps must run after this to make them solid.
     /// </summary>
-    public void createFinishedMap(int sizeX, int sizeY, int mountainNumberI)
+    public void createFinishedMap(int sizeX, int sizeY, int mountainNumber)
     {
         generateLandscape(sizeY, sizeX);
-        createMountains(mountainNumberI);
+        createMountains(mountainNumber);
     }
 }
