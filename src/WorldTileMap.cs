@@ -15,18 +15,17 @@ public class WorldTileMap : TileMap
     private static Random rngSeeds = new Random();
     public override void _Ready()
     {
-        // The draw loops below rely on this 1000 by 500 size.
         createFinishedMap(1000, 500, 0);
         fillInGaps();
         Clear();
-        for (int i = 0; i < 500; i++)
+        for (int i = 0; i < sizeY; i++)
         {
-            for (int j = 0; j < 1000; j++)
+            for (int j = 0; j < sizeX; j++)
             {
                 int tile;
                 // Map row 0 is the bottom, so rows are flipped to screen rows where y grows
                 // downward.
-                if (firstMap[499-i, j] == 0)
+                if (firstMap[sizeY - 1 - i, j] == 0)
                 {
                     tile = -1;
                 }
